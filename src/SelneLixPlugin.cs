@@ -336,7 +336,7 @@ namespace SelneLix
 				CapeTrollHideTG.RequiredItems.Add("BoneFragments", 10);
 				CapeTrollHideTG.RequiredItems.Add("YagluthDrop", 1);
 
-				CapeTrollHideTG.RequiredUpgradeItems.Add("ReinforcedTrollHide", 5);
+				CapeTrollHideTG.RequiredUpgradeItems.Add("ReinforcedTrollHide", 4);
 				CapeTrollHideTG.RequiredUpgradeItems.Add("YagluthDrop", 1);
 
 				Item ArmorWolfChestTG = new Item("selnelix", "ArmorWolfChestTG", "assets");
