@@ -54,6 +54,11 @@ namespace SelneLix
         private static ConfigEntry<Toggle> _serverConfigLocked = null!;
 
         private readonly Harmony _harmony = new(ModGUID);
+        /// <summary>
+        /// Held for the plugin's lifetime: a watcher that nothing references can be collected and
+        /// stop raising events.
+        /// </summary>
+        private FileSystemWatcher _watcher = null!;
         public Texture2D tex = null;
         /// <summary>
         /// Used as the type of the lock setting. The settings file stores the member names On and
@@ -540,6 +545,7 @@ namespace SelneLix
         private void SetupWatcher()
         {
             FileSystemWatcher watcher = new FileSystemWatcher(BepInEx.Paths.ConfigPath, ConfigFileName);
+            _watcher = watcher;
             // Created and Renamed are also handled. Editors that save through a temporary file and
             // a rename may not raise Changed.
             watcher.Changed += ReadConfigValues;
