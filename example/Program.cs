@@ -27,7 +27,7 @@ foreach (Item item in Item.RegisteredItems)
 foreach (BuildPiece piece in BuildPiece.RegisteredPieces)
 {
     Console.WriteLine($"Piece {piece.Prefab}: {piece.Name.EnglishText}, category {piece.Category.Category}, station {piece.Crafting.Table}");
-    Console.WriteLine($"  costs: {string.Join(", ", piece.RequiredItems.Requirements.Select(r => $"{r.Item} x{r.Amount}{(r.Recover ? " recoverable" : "")}"))}");
+    Console.WriteLine($"  costs: {string.Join(", ", piece.RequiredItems.Requirements.Select(r => $"{r.Item} x{r.Amount}{(r.Recover ? " recoverable" : " not recoverable")}"))}");
     Console.WriteLine($"  admin only: {piece.SpecialProperties.AdminOnly}, no config: {piece.SpecialProperties.NoConfig}");
 }
 foreach (Location location in Location.RegisteredLocations)
