@@ -458,22 +458,22 @@ namespace SelneLix
 			{
 				// Prefab ReinforcedCarapace. The carapace armour recipes above refer to it by this
 				// exact string, so the prefab name and those recipes must change together.
-				Item blackCore = new Item("selnelix", "ReinforcedCarapace", "assets");
-				blackCore.Name.English("Reinforced Carapace");
-				blackCore.Description.English("Carapace reinforced with iron.");
+				Item reinforcedCarapace = new Item("selnelix", "ReinforcedCarapace", "assets");
+				reinforcedCarapace.Name.English("Reinforced Carapace");
+				reinforcedCarapace.Description.English("Carapace reinforced with iron.");
 				// Made at the black forge, one carapace plus one iron for each unit.
-				blackCore.Crafting.Add(ItemManager.CraftingTable.BlackForge, 1);
-				blackCore.RequiredItems.Add("Carapace", 1);
-				blackCore.RequiredItems.Add("Iron", 1);
+				reinforcedCarapace.Crafting.Add(ItemManager.CraftingTable.BlackForge, 1);
+				reinforcedCarapace.RequiredItems.Add("Carapace", 1);
+				reinforcedCarapace.RequiredItems.Add("Iron", 1);
 
 				// Prefab ReinforcedFeathers, used by the Eitr-weave set. It is made at the mage
 				// table from feathers and eitr.
-				Item surtlingCore = new Item("selnelix", "ReinforcedFeathers", "assets");
-				surtlingCore.Name.English("Reinforced Feathers");
-				surtlingCore.Description.English("Feathers reinforced with eitr.");
-				surtlingCore.Crafting.Add(ItemManager.CraftingTable.MageTable, 1);
-				surtlingCore.RequiredItems.Add("Feathers", 1);
-				surtlingCore.RequiredItems.Add("Eitr", 1);
+				Item reinforcedFeathers = new Item("selnelix", "ReinforcedFeathers", "assets");
+				reinforcedFeathers.Name.English("Reinforced Feathers");
+				reinforcedFeathers.Description.English("Feathers reinforced with eitr.");
+				reinforcedFeathers.Crafting.Add(ItemManager.CraftingTable.MageTable, 1);
+				reinforcedFeathers.RequiredItems.Add("Feathers", 1);
+				reinforcedFeathers.RequiredItems.Add("Eitr", 1);
 
 				// Prefab ReinforcedTrollHide, used by the troll leather set and cape.
 				Item troll = new Item("selnelix", "ReinforcedTrollHide", "assets");
