@@ -516,10 +516,9 @@ namespace SelneLix
 				blackmetal.RequiredItems.Add("Iron", 1);
 			}
 
-			Assembly assembly = Assembly.GetExecutingAssembly();
             // Applies every Harmony patch class in this assembly. It runs after all items and
             // pieces have been declared.
-            _harmony.PatchAll(assembly);
+            _harmony.PatchAll(Assembly.GetExecutingAssembly());
             SetupWatcher();
 
             // The flag is restored only if saving was on before. A single Save then writes every
